@@ -48,6 +48,10 @@ public class GameManager : MonoBehaviour {
         return isQuickPlay;
     }
 
+    public GameState GetGameState() {
+        return gameState;
+    }
+
     public int GetCurrentLevelNr() {
         return currentLevel.LevelNr;
     }

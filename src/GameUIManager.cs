@@ -682,7 +682,7 @@ public class GameUIManager : MonoBehaviour {
 			string priceString = GetComponent<UnityPurchaser> ().GetPriceStringForProduct (976145.ToString ());
 			// With no price string, the button shows only "REMOVE ADS" and no second line.
 			priceString = priceString != null ? "\n" + priceString : string.Empty;
-			removeAdsBigButton.GetComponentInChildren<Text> ().text = "REMOVE ADS" + priceString;
+			removeAdsBigButton.GetComponentInChildren<Text> (true).text = "REMOVE ADS" + priceString;
 		}
 	}
 

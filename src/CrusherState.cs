@@ -1,0 +1,6 @@
+public enum CrusherState {
+    OPEN,
+    OPENING,
+    CLOSING,
+    CLOSED
+}

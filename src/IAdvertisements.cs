@@ -1,0 +1,13 @@
+using GoogleMobileAds.Api;
+using System;
+
+public interface IAdvertisements {
+    void Initialize();
+    void InitializeInterstitialAdCallbacks(EventHandler<EventArgs> callbackAdOpened);
+    void InitializeRewardVideoCallbacks(EventHandler<EventArgs> callbackAdOpened,
+                                        EventHandler<Reward> callbackGrantReward);
+    void ShowInterstitial();
+    void ShowRewardVideo();
+    bool IsInterstitialAdLoaded();
+    bool IsRewardedAdLoaded();
+}

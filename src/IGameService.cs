@@ -1,0 +1,7 @@
+public interface IGameService {
+    void Initialize();
+    void SignIn();
+    bool IsSignedIn();
+    void OpenLeaderbord();
+    void RegisterScore(int score);
+}
