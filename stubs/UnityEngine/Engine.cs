@@ -20,11 +20,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero
-        {
-            get { return new Vector2(0f, 0f); }
-        }
-
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -73,10 +68,6 @@ namespace UnityEngine
             this.x = x;
             this.y = y;
             this.z = z;
-        }
-
-        public Vector3(float x, float y) : this(x, y, 0f)
-        {
         }
 
         public static Vector3 zero
@@ -228,7 +219,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
 
@@ -237,7 +227,6 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = seconds;
             deltaTime = seconds * timeScale;
-            unscaledTime += seconds;
             realtimeSinceStartup += seconds;
             time += deltaTime;
         }
@@ -245,7 +234,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             timeScale = 1f;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
+            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0f;
             frameCount = 0;
         }
     }
@@ -267,11 +256,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             buttonHeld = heldLastFrame = down = up = false;
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && buttonHeld;
         }
 
         public static bool GetMouseButtonDown(int button)
@@ -445,13 +429,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
-
-        public float aspect
-        {
-            get { return (float)Screen.width / Screen.height; }
-        }
 
         public static Camera main
         {
@@ -500,11 +478,6 @@ namespace UnityEngine
         public void SetAlpha(float alpha)
         {
             this.alpha = alpha;
-        }
-
-        public float GetAlpha()
-        {
-            return alpha;
         }
     }
 

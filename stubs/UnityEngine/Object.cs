@@ -80,10 +80,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] componentTypes) : this(name, componentTypes.Contains(typeof(RectTransform)))
         {
             World.AddRoot(this);
@@ -246,11 +242,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine)
         {
             World.StopCoroutine(routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            World.StopCoroutines(this);
         }
     }
 
