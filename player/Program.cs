@@ -120,7 +120,7 @@ public class Program
             {
                 foreach (Transform child in obj.GetComponentsInChildren<Transform>().Skip(1))
                 {
-                    parts.AddRange(Describe(child.gameObject).Where(part => !part.StartsWith("width")));
+                    parts.AddRange(Describe(child.gameObject));
                 }
             }
             if (parts.Count > 0)
