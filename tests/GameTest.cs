@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Console.SetOut(output);
+        UnityEngine.Purchasing.StandInStore.paid.Clear();
         player = new Program(folder);
         UnityEngine.Random.InitState(7);
     }

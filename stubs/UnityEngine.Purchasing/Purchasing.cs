@@ -1,7 +1,6 @@
 // Stand-in for Unity In-App Purchasing (UnityEngine.Purchasing): the store lists the products with a placeholder price and declines every payment unless a test lets it pay.
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 namespace UnityEngine.Purchasing {
     public enum ProductType {
@@ -126,32 +125,18 @@ namespace UnityEngine.Purchasing {
     }
 
     /// <summary>
-    /// The stand-in's own switch and ledger, as the player's store account would keep them.
+    /// The stand-in's own switch and ledger; only tests touch them.
     /// </summary>
     public static class StandInStore {
-        // The account outlives the game's own saves, as a real store's does: it has a file of its own.
-        private const string ACCOUNT_FILE = "StandInStoreAccount.txt";
-
         // Only tests set this; the player's store always declines.
         public static bool paymentsAccepted;
 
+        // Ids of the paid non-consumables, in the order they were bought. Kept in memory only, so no file
+        // can fill it; it outlives a new start, as a store account outlives a reinstall.
+        public static readonly List<string> paid = new List<string>();
+
         static StandInStore() {
             World.NewProcess += () => paymentsAccepted = false;
-        }
-
-        private static string AccountPath {
-            get { return Path.Combine(Application.persistentDataPath, ACCOUNT_FILE); }
-        }
-
-        // Ids of the paid non-consumables, in the order they were bought.
-        internal static List<string> Owned() {
-            return File.Exists(AccountPath) ? new List<string>(File.ReadAllLines(AccountPath)) : new List<string>();
-        }
-
-        internal static void AddOwned(string id) {
-            if (!Owned().Contains(id)) {
-                File.AppendAllLines(AccountPath, new[] { id });
-            }
         }
     }
 
@@ -175,8 +160,8 @@ namespace UnityEngine.Purchasing {
                 return;
             }
             Debug.Log("Store: " + id + " paid");
-            if (product.definition.type == ProductType.NonConsumable) {
-                StandInStore.AddOwned(id);
+            if (product.definition.type == ProductType.NonConsumable && !StandInStore.paid.Contains(id)) {
+                StandInStore.paid.Add(id);
             }
             listener.ProcessPurchase(new PurchaseEventArgs(product));
         }
@@ -189,11 +174,10 @@ namespace UnityEngine.Purchasing {
         }
 
         public void RestoreTransactions(Action<bool> callback) {
-            List<string> restoring = StandInStore.Owned();
-            if (restoring.Count == 0) {
+            if (StandInStore.paid.Count == 0) {
                 Debug.Log("Store: nothing to restore");
             }
-            foreach (string id in restoring) {
+            foreach (string id in StandInStore.paid) {
                 Product product = products.WithID(id);
                 if (product != null) {
                     Debug.Log("Store: restores " + id);
