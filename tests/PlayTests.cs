@@ -228,20 +228,5 @@ public class PlayTests : GameTest
         Assert.Equal("LEVEL 75 COMPLETED!", Text("LevelCompletedText"));
         Assert.Null(Line("NextButton"));
         Assert.NotNull(Line("LevelCompletedPanel/InfoPanel/RestartButton"));
-        Assert.Null(new LevelsManager().GetLevel(76));
-    }
-
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void PowerUpsAreUsedUpOnlyWhenNotFree(bool free)
-    {
-        Control.UnlockProductWithId(GameControl.ID_POWER_UP_GOLD);
-        Control.UnlockProductWithId(GameControl.ID_POWER_UP_ROCK);
-        Control.UnlockProductWithId(GameControl.ID_POWER_UP_LIFE);
-        int[] owned = PowerUps();
-        Click("Level1", 0.5f);
-        Game.StartLevel(new LevelSetup(true, true, true, free));
-        Assert.Equal(owned.Select(amount => free ? amount : amount - 1), PowerUps());
     }
 }

@@ -25,11 +25,9 @@ public static class AndroidPermissionsManager {
 
 public class AndroidPermissionCallback {
     internal readonly Action<string> onGranted;
-    // Kept for the caller's sake; the stand-in never denies.
-    internal readonly Action<string> onDenied;
 
+    // onDenied is never kept: the stand-in never denies.
     public AndroidPermissionCallback(Action<string> onGranted, Action<string> onDenied) {
         this.onGranted = onGranted;
-        this.onDenied = onDenied;
     }
 }

@@ -20,8 +20,6 @@ namespace GoogleMobileAds.Api {
     }
 
     public class Reward : EventArgs {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public class InterstitialAd {
@@ -98,7 +96,7 @@ namespace GoogleMobileAds.Api {
             loaded = false;
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             // The stand-in viewer always watches to the end, so the reward is always paid.
-            OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
+            OnAdRewarded?.Invoke(this, new Reward());
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }

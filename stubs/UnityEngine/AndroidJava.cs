@@ -4,31 +4,17 @@ namespace UnityEngine {
         // e.g. "Intent action=ACTION_SEND type=text/plain EXTRA_TEXT=..."
         internal string description;
 
-        public AndroidJavaObject(string className, params object[] args) {
+        public AndroidJavaObject(string className) {
             description = className.Substring(className.LastIndexOf('.') + 1);
-            foreach (object arg in args) {
-                description += " " + arg;
-            }
         }
 
+        // The game calls only startActivity this way.
         public void Call(string method, params object[] args) {
-            if (method == "startActivity") {
-                Debug.Log("Android: startActivity " + args[0]);
-            } else {
-                Record(method, args);
-            }
+            Debug.Log("Android: startActivity " + args[0]);
         }
 
+        // The game calls only the Intent setters this way; they return the intent itself.
         public T Call<T>(string method, params object[] args) {
-            Record(method, args);
-            // Java's Intent setters return the intent itself.
-            if (this is T self) {
-                return self;
-            }
-            return default(T);
-        }
-
-        private void Record(string method, object[] args) {
             switch (method) {
                 case "setAction":
                     description += " action=" + args[0];
@@ -39,10 +25,8 @@ namespace UnityEngine {
                 case "putExtra":
                     description += " " + args[0] + "=" + args[1];
                     break;
-                default:
-                    description += " " + method + "(" + string.Join(", ", args) + ")";
-                    break;
             }
+            return (T)(object)this;
         }
 
         public override string ToString() {
@@ -54,24 +38,19 @@ namespace UnityEngine {
         public AndroidJavaClass(string className) : base(className) {
         }
 
+        // A string constant is given as its own name, which reads better in the printed intent.
         public T GetStatic<T>(string field) {
-            // A string constant is given as its own name, which reads better in the printed intent.
             if (typeof(T) == typeof(string)) {
                 return (T)(object)field;
             }
-            if (typeof(T) == typeof(AndroidJavaObject)) {
-                return (T)(object)new AndroidJavaObject(field);
-            }
-            return default(T);
+            return (T)(object)new AndroidJavaObject(field);
         }
 
+        // The game calls only Intent.createChooser.
         public T CallStatic<T>(string method, params object[] args) {
-            if (method == "createChooser" && typeof(T) == typeof(AndroidJavaObject)) {
-                AndroidJavaObject chooser = new AndroidJavaObject("Chooser");
-                chooser.description = args[0] + " (chooser: " + args[1] + ")";
-                return (T)(object)chooser;
-            }
-            return default(T);
+            AndroidJavaObject chooser = new AndroidJavaObject("Chooser");
+            chooser.description = args[0] + " (chooser: " + args[1] + ")";
+            return (T)(object)chooser;
         }
     }
 }

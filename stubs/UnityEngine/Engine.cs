@@ -31,11 +31,6 @@ namespace UnityEngine
             return new Vector2(a.x + b.x, a.y + b.y);
         }
 
-        public static Vector2 operator -(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x - b.x, a.y - b.y);
-        }
-
         public static Vector2 operator *(Vector2 a, float d)
         {
             return new Vector2(a.x * d, a.y * d);
@@ -46,15 +41,6 @@ namespace UnityEngine
             return new Vector3(v.x, v.y, 0f);
         }
 
-        public static implicit operator Vector2(Vector3 v)
-        {
-            return new Vector2(v.x, v.y);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##})", x, y);
-        }
     }
 
     public struct Vector3
@@ -99,11 +85,6 @@ namespace UnityEngine
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
         }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", x, y, z);
-        }
     }
 
     public struct Color
@@ -119,10 +100,6 @@ namespace UnityEngine
             this.g = g;
             this.b = b;
             this.a = a;
-        }
-
-        public Color(float r, float g, float b) : this(r, g, b, 1f)
-        {
         }
 
         public static Color white
@@ -271,8 +248,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
+        public static int width { get; } = 1080;
+        public static int height { get; } = 1920;
     }
 
     public static class Application
@@ -415,7 +392,6 @@ namespace UnityEngine
     public class SpriteRenderer : Behaviour
     {
         public Sprite sprite;
-        public Color color = Color.white;
 
         public Bounds bounds
         {
@@ -473,30 +449,21 @@ namespace UnityEngine
 
     public class CanvasRenderer : Component
     {
-        private float alpha = 1f;
-
+        // Nothing is drawn, so the fade has nothing to change.
         public void SetAlpha(float alpha)
         {
-            this.alpha = alpha;
         }
     }
 
-    public static class Physics2D
-    {
-        public static Vector2 gravity = new Vector2(0f, -9.81f);
-    }
-
-    // Moves with scaled time: gravity, then velocity, each frame.
+    // Moves with its velocity in scaled time, each frame; the game's drops fall at a set speed, without gravity.
     public class Rigidbody2D : Component
     {
-        public float gravityScale = 1f;
         public Vector2 velocity;
     }
 
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public Rigidbody2D attachedRigidbody
         {
@@ -513,24 +480,18 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        public virtual Bounds bounds
-        {
-            get { return new Bounds(transform.position, Vector3.zero); }
-        }
     }
 
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = new Vector2(1f, 1f);
 
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {
                 Vector3 scale = transform.lossyScale;
-                Vector3 center = transform.position + Vector3.Scale(scale, offset);
-                return new Bounds(center, new Vector3(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y), 0f));
+                return new Bounds(transform.position, new Vector3(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y), 0f));
             }
         }
     }

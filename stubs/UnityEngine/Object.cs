@@ -46,11 +46,6 @@ namespace UnityEngine
             return RuntimeHelpers.GetHashCode(this);
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         public static void Destroy(Object obj)
         {
             World.Destroy(obj);
@@ -95,11 +90,6 @@ namespace UnityEngine
             transform = rectTransform ? new RectTransform() : new Transform();
             transform.gameObject = this;
             components.Add(transform);
-        }
-
-        public bool activeSelf
-        {
-            get { return activeSelfValue; }
         }
 
         public bool activeInHierarchy
@@ -203,11 +193,6 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public T[] GetComponents<T>()
-        {
-            return gameObject.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return gameObject.GetComponentInChildren<T>(includeInactive);
@@ -257,7 +242,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value); }
         }
 
         public int childCount
@@ -289,11 +273,6 @@ namespace UnityEngine
         private static float Divide(float value, float by)
         {
             return by == 0f ? 0f : value / by;
-        }
-
-        public void SetParent(Transform newParent)
-        {
-            SetParent(newParent, true);
         }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
