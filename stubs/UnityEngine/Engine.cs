@@ -40,7 +40,6 @@ namespace UnityEngine
         {
             return new Vector3(v.x, v.y, 0f);
         }
-
     }
 
     public struct Vector3
