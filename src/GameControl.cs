@@ -230,7 +230,7 @@ public class GameControl : MonoBehaviour {
             DontDestroyOnLoad(gameObject);
             gameControl = this;
         } else if (gameControl != this) {
-            Destroy(gameControl);
+            Destroy(gameObject);
         }
         CheckCrusherIds();
         CheckBagIds();
@@ -261,7 +261,7 @@ public class GameControl : MonoBehaviour {
     private void OnEnable() {
         if (File.Exists(Application.persistentDataPath + DCT_DAT_PATH)) {
             var bf = new BinaryFormatter();
-            FileStream dictFile = File.Open(Application.persistentDataPath + DCT_DAT_PATH, FileMode.Open);
+            using FileStream dictFile = File.Open(Application.persistentDataPath + DCT_DAT_PATH, FileMode.Open);
             Dictionary<int, object> dict = (Dictionary<int, object>)bf.Deserialize(dictFile);
             dictFile.Close();
 
@@ -275,7 +275,7 @@ public class GameControl : MonoBehaviour {
 
         if (File.Exists(Application.persistentDataPath + GAM_DAT_PATH)) {
             var bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + GAM_DAT_PATH, FileMode.Open);
+            using FileStream file = File.Open(Application.persistentDataPath + GAM_DAT_PATH, FileMode.Open);
             GameData data = (GameData)bf.Deserialize(file);
             file.Close();
 

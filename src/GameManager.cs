@@ -201,6 +201,11 @@ public class GameManager : MonoBehaviour {
     }
 
     private IEnumerator LevelFinished() {
+        // Drops collected in the same step as the one that ended the game don't end it again.
+        if (gameState != GameState.Playing) {
+            yield break;
+        }
+        gameState = GameState.Ended;
         Time.timeScale = 0f;
         gamesPlayed++;
 
@@ -231,6 +236,10 @@ public class GameManager : MonoBehaviour {
     }
 
     private IEnumerator GameOver() {
+        if (gameState != GameState.Playing) {
+            yield break;
+        }
+        gameState = GameState.Ended;
         AudioManager.instance.PlaySound("game_over");
         Time.timeScale = 0f;
         gamesPlayed++;

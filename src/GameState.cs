@@ -1,7 +1,8 @@
 /// <summary>
-/// A game waits for the first tap before it is played.
+/// A game waits for the first tap before it is played, and has ended once it is won or lost.
 /// </summary>
 public enum GameState {
     WaitingToPlay,
-    Playing
+    Playing,
+    Ended
 }

@@ -120,7 +120,7 @@ public class GameUIManager : MonoBehaviour {
 		advertisements.InitializeInterstitialAdCallbacks (OnInterstitialAdShowing);
 		// The callbacks are registered once here. GrantRewardForWatchingVideo is where all
 		// rewarded-video payouts happen.
-		advertisements.InitializeRewardVideoCallbacks (OnRewardVideoShowing, GrantRewardForWatchingVideo);
+		advertisements.InitializeRewardVideoCallbacks (OnRewardVideoShowing, GrantRewardForWatchingVideo, OnRewardVideoClosed);
 
 		gameManager = GetComponent<GameManager>();
 
@@ -636,6 +636,9 @@ public class GameUIManager : MonoBehaviour {
 			// The loading circle is hidden again by the showing callbacks registered in Start.
 			GetComponent<CanvasManager>().ShowLoadingCircle();
 			advertisements.ShowRewardVideo ();
+		} else {
+			// No video shows, so a power-up choice made for it is dropped.
+			vidForPowerUp = 0;
 		}
 	}
 
@@ -855,6 +858,11 @@ public class GameUIManager : MonoBehaviour {
 			// Reset after use so the next video without a power-up choice pays gold again.
 			vidForPowerUp = 0;
 		}
+	}
+
+	// A power-up choice lasts for one video: once it closes, rewarded or not, the choice is dropped.
+	private void OnRewardVideoClosed(object sender, EventArgs args) {
+		vidForPowerUp = 0;
 	}
 
 	// reward video showed, disable video buttons

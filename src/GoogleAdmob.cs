@@ -19,6 +19,10 @@ public class GoogleAdmob : IAdvertisements {
         if (!GameControl.gameControl.IsNoAdsActive()) {
             string adUnitId = "YOUR_INTERSTITIAL_AD_UNIT_ID";
 
+            // An ad that hasn't loaded yet is replaced, so it is destroyed first.
+            if (interstitialAd != null) {
+                interstitialAd.Destroy();
+            }
             interstitialAd = new InterstitialAd(adUnitId);
 
             AdRequest request = new AdRequest.Builder().Build();
@@ -47,6 +51,7 @@ public class GoogleAdmob : IAdvertisements {
     /// </summary>
     private void HandleOnInterstitialAdClosed(object sender, EventArgs args) {
         interstitialAd.Destroy();
+        interstitialAd = null;
         RequestInterstitial();
     }
     public void ShowInterstitial() {
@@ -67,9 +72,11 @@ public class GoogleAdmob : IAdvertisements {
     /// Handlers are added, not replaced; calling this twice makes each callback fire twice.
     /// </summary>
     public void InitializeRewardVideoCallbacks(EventHandler<EventArgs> callbackAdOpened,
-                                                    EventHandler<Reward> callbackGrantReward) {
+                                                    EventHandler<Reward> callbackGrantReward,
+                                                    EventHandler<EventArgs> callbackAdClosed) {
         rewardBasedVideo.OnAdOpening += callbackAdOpened;
         rewardBasedVideo.OnAdRewarded += callbackGrantReward;
+        rewardBasedVideo.OnAdClosed += callbackAdClosed;
         rewardBasedVideo.OnAdClosed += HandleOnRewardedVideoAdClosed;
     }
 

@@ -196,6 +196,23 @@ public class PlayTests : GameTest
         Game.OnGoldCollected("GoldLarge");
         Game.OnGoldCollected("GoldLarge");
         Assert.Equal("50/50", Text("ScoreText"));
+        // A gold caught in the same step as the one that reached the goal ends the level no second time.
+        Game.OnGoldCollected("GoldLarge");
+        Wait(3f);
+        Assert.Equal((100, 1), (Control.GetValuta(), Game.gamesPlayed));
+    }
+
+    [Fact]
+    public void DropsCaughtInTheStepThatEndsTheGameEndItOnce()
+    {
+        StartQuickPlay();
+        Game.OnGoldCollected("GoldLarge");
+        Game.OnBombCollected();
+        Game.OnRockCollected("RockLarge");
+        Game.OnBombCollected();
+        Wait(3f);
+        Assert.Equal((20, 1), (Control.GetValuta(), Game.gamesPlayed));
+        Assert.Equal(1, Count("Sound: game_over"));
     }
 
     [Fact]

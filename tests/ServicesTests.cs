@@ -112,6 +112,18 @@ public class ServicesTests : GameTest
     }
 
     [Fact]
+    public void ASecondGameControlIsDestroyedAndTheFirstStays()
+    {
+        GameControl first = Control;
+        GameObject second = new GameObject("GameControl");
+        second.AddComponent<GameControl>();
+        Wait(0.1f);
+        Assert.Same(first, Control);
+        Assert.True(Control != null);
+        Assert.True(second == null);
+    }
+
+    [Fact]
     public void EffectsPlayAtTheirVolumes()
     {
         StartQuickPlay();
