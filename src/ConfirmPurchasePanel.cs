@@ -62,7 +62,7 @@ public class ConfirmPurchasePanel : MonoBehaviour {
 		}
 
 		// Forces these power-ups to opaque white, replacing any tint set on the image.
-		if (product.GetProductId().Equals("POWER_UP_GOLD") || product.GetProductId().Equals("POWER_UP_ROCK") || product.GetProductId().Equals("POWER_UP_LIFE")) {
+		if (product.GetProductId().Equals(GameControl.ID_POWER_UP_GOLD) || product.GetProductId().Equals(GameControl.ID_POWER_UP_ROCK) || product.GetProductId().Equals(GameControl.ID_POWER_UP_LIFE)) {
 			productSpriteObject.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 		}
 	}

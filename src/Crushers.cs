@@ -6,13 +6,13 @@ public class Crushers
     /// Ids are built as "crusher" plus a number, giving "crusher1" to "crusher7". Unlock and
     /// selection state is looked up by these ids.
     /// </summary>
-    public static readonly Crusher CRUSHER_DEFAULT = new Crusher("crusher" + 1, 0, 0, "DefaultCrusherOpen", "DefaultCrusherHalf", "DefaultCrusherClosed");
-    public static readonly Crusher CRUSHER_WOOD_SPIKES = new Crusher("crusher" + 2, 1000, 1, "WoodSpikesCrusherOpen", "WoodSpikesCrusherHalf", "WoodSpikesCrusherClosed");
-    public static readonly Crusher CRUSHER_HYDRO_PRESS = new Crusher("crusher" + 3, 1500, 2, "HydroPressCrusherOpen", "HydroPressCrusherHalf", "HydroPressCrusherClosed");
-    public static readonly Crusher CRUSHER_HIGH_FIVE = new Crusher("crusher" + 4, 2000, 3, "HighFiveCrusherOpen", "HighFiveCrusherHalf", "HighFiveCrusherClosed");
-    public static readonly Crusher CRUSHER_BOXING_GLOVES = new Crusher("crusher" + 5, 2500, 4, "BoxingGlovesCrusherOpen", "BoxingGlovesCrusherHalf", "BoxingGlovesCrusherClosed");
-    public static readonly Crusher CRUSHER_HEART = new Crusher("crusher" + 6, 3000, 5, "HeartCrusherOpen", "HeartCrusherHalf", "HeartCrusherClosed");
-    public static readonly Crusher CRUSHER_MJOLNIR = new Crusher("crusher" + 7, 3500, 6, "MjolnirCrusherOpen", "MjolnirCrusherHalf", "MjolnirCrusherClosed");
+    public static readonly Crusher CRUSHER_DEFAULT = new Crusher(Crusher.ID_PREFIX + 1, 0, 0, "DefaultCrusherOpen", "DefaultCrusherHalf", "DefaultCrusherClosed");
+    public static readonly Crusher CRUSHER_WOOD_SPIKES = new Crusher(Crusher.ID_PREFIX + 2, 1000, 1, "WoodSpikesCrusherOpen", "WoodSpikesCrusherHalf", "WoodSpikesCrusherClosed");
+    public static readonly Crusher CRUSHER_HYDRO_PRESS = new Crusher(Crusher.ID_PREFIX + 3, 1500, 2, "HydroPressCrusherOpen", "HydroPressCrusherHalf", "HydroPressCrusherClosed");
+    public static readonly Crusher CRUSHER_HIGH_FIVE = new Crusher(Crusher.ID_PREFIX + 4, 2000, 3, "HighFiveCrusherOpen", "HighFiveCrusherHalf", "HighFiveCrusherClosed");
+    public static readonly Crusher CRUSHER_BOXING_GLOVES = new Crusher(Crusher.ID_PREFIX + 5, 2500, 4, "BoxingGlovesCrusherOpen", "BoxingGlovesCrusherHalf", "BoxingGlovesCrusherClosed");
+    public static readonly Crusher CRUSHER_HEART = new Crusher(Crusher.ID_PREFIX + 6, 3000, 5, "HeartCrusherOpen", "HeartCrusherHalf", "HeartCrusherClosed");
+    public static readonly Crusher CRUSHER_MJOLNIR = new Crusher(Crusher.ID_PREFIX + 7, 3500, 6, "MjolnirCrusherOpen", "MjolnirCrusherHalf", "MjolnirCrusherClosed");
 
     /// <summary>
     /// This order is the shop list order. The scroll view children are created in it, and list

@@ -56,7 +56,7 @@ public class GameControl : MonoBehaviour {
                 maxCompletedLevel = level;
             }
         }
-        return maxCompletedLevel < 75 ? maxCompletedLevel + 1 : 75;
+        return maxCompletedLevel < LevelsManager.LEVEL_COUNT ? maxCompletedLevel + 1 : LevelsManager.LEVEL_COUNT;
     }
 
     public int GetTotalStarsCollected() {

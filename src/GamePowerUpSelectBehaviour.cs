@@ -80,11 +80,11 @@ public class GamePowerUpSelectBehaviour : MonoBehaviour, IPointerClickHandler {
 
     private int GetPrice() {
         if (powerUpId == 1) {
-            return 150;
+            return PowerUpShopBehaviour.PRICE_ONE;
         } else if (powerUpId == 2) {
-            return 150;
+            return PowerUpShopBehaviour.PRICE_TWO;
         } else if (powerUpId == 3) {
-            return 150;
+            return PowerUpShopBehaviour.PRICE_THREE;
         }
         return 0;
     }

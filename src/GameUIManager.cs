@@ -655,7 +655,7 @@ public class GameUIManager : MonoBehaviour {
 	public void OnRestartButtonClicked() {
 		// An interstitial is shown only after at least 2 games, when no-ads is not active and an
 		// ad is loaded.
-		if (!GameControl.gameControl.IsNoAdsActive () && gameManager.gamesPlayed >= 2 && advertisements.IsInterstitialAdLoaded ()) {
+		if (!GameControl.gameControl.IsNoAdsActive () && gameManager.gamesPlayed >= GameManager.AD_PER_GAMES && advertisements.IsInterstitialAdLoaded ()) {
 			ShowInterstitialAd ();
 			// The counter is reset only when an interstitial is really shown. Otherwise restarts
 			// keep counting until an ad is loaded.
@@ -682,7 +682,7 @@ public class GameUIManager : MonoBehaviour {
 		if (active) {
 			removeAdsBigButton.SetActive (false);
 		} else {
-			string priceString = GetComponent<UnityPurchaser> ().GetPriceStringForProduct (976145.ToString ());
+			string priceString = GetComponent<UnityPurchaser> ().GetPriceStringForProduct (GameControl.NO_ADS_PURCHASE_ID.ToString ());
 			// With no price string, the button shows only "REMOVE ADS" and no second line.
 			priceString = priceString != null ? "\n" + priceString : string.Empty;
 			removeAdsBigButton.GetComponentInChildren<Text> (true).text = "REMOVE ADS" + priceString;
@@ -839,7 +839,7 @@ public class GameUIManager : MonoBehaviour {
 	private void GrantRewardForWatchingVideo(object sender, Reward args) {
 		// reward for video on dead screen or level failed screen
 		if (vidForPowerUp == 0) {
-			GameControl.gameControl.AddValuta(100);
+			GameControl.gameControl.AddValuta(GameControl.WATCH_AD_REWARD_VALUTA);
 			UpdateGoldCount ();
 		}
 		// reward video with power up for replying on level failed screen

@@ -31,17 +31,17 @@ public class PowerUpShopBehaviour : MonoBehaviour, IPointerClickHandler
         if (powerUpId == 1)
         {
             cost = PRICE_ONE;
-            productId = "POWER_UP_GOLD";
+            productId = GameControl.ID_POWER_UP_GOLD;
         }
         else if (powerUpId == 2)
         {
             cost = PRICE_TWO;
-            productId = "POWER_UP_ROCK";
+            productId = GameControl.ID_POWER_UP_ROCK;
         }
         else if (powerUpId == 3)
         {
             cost = PRICE_THREE;
-            productId = "POWER_UP_LIFE";
+            productId = GameControl.ID_POWER_UP_LIFE;
         }
         else
         {

@@ -69,7 +69,7 @@ public class ProductsUIManager : MonoBehaviour
     private void InitializeCrushersScrollView()
     {
         // One 180 step per element plus a 20 margin. Example: 7 crushers * 180 + 20 = 1280.
-        float scrollContentWidth = (Crushers.ALL_CRUSHERS.Length * 180) + 20;
+        float scrollContentWidth = (Crushers.ALL_CRUSHERS.Length * ProductUIListElement.DISTANCE_PRODUCTS_X) + ProductUIListElement.FIRST_PRODUCT_X;
         float scrollContentHeight = crushersScrollContentViewObj.GetComponent<RectTransform>().sizeDelta.y;
         crushersScrollContentViewObj.GetComponent<RectTransform>().sizeDelta = new Vector2(scrollContentWidth, scrollContentHeight);
 
@@ -87,7 +87,7 @@ public class ProductsUIManager : MonoBehaviour
     private void InitializeBagsScrollView()
     {
         // Same layout as the crusher list, sized by the number of bags.
-        float scrollContentWidth = (Bags.ALL_BAGS.Length * 180) + 20;
+        float scrollContentWidth = (Bags.ALL_BAGS.Length * ProductUIListElement.DISTANCE_PRODUCTS_X) + ProductUIListElement.FIRST_PRODUCT_X;
         float scrollContentHeight = bagsScrollContentViewObj.GetComponent<RectTransform>().sizeDelta.y;
         bagsScrollContentViewObj.GetComponent<RectTransform>().sizeDelta = new Vector2(scrollContentWidth, scrollContentHeight);
 
