@@ -317,10 +317,7 @@ public class GameManager : MonoBehaviour {
     }
 
     private IEnumerator OnWaitingToPlay() {
-        yield return new WaitWhile(() => {
-            bool waitingToPlay = !Input.GetMouseButtonDown(0) || GetComponent<CanvasManager>().IsLoadingCircleShowing();
-            return waitingToPlay;
-        });
+        yield return new WaitWhile(() => !Input.GetMouseButtonDown(0) || GetComponent<CanvasManager>().IsLoadingCircleShowing());
 
         gameState = GameState.Playing;
 
@@ -329,10 +326,10 @@ public class GameManager : MonoBehaviour {
     }
 
     private void CreateCrusherAndBag() {
-        crusherObj = (GameObject)Instantiate(crusherPrefabs[GameControl.gameControl.selectedCrusher.GetPrefabPosition()]);
+        crusherObj = Instantiate(crusherPrefabs[GameControl.gameControl.selectedCrusher.GetPrefabPosition()]);
         crusherObj.GetComponent<CrusherBehaviour>().InitializeRockSpawnManager(GetComponent<RockSpawnManager>());
 
-        bagObj = (GameObject)Instantiate(bagPrefabs[GameControl.gameControl.selectedBag.GetPrefabPosition()]);
+        bagObj = Instantiate(bagPrefabs[GameControl.gameControl.selectedBag.GetPrefabPosition()]);
         bagObj.GetComponent<BagBehaviour>().InitializeGameManager(this);
     }
 }

@@ -291,8 +291,7 @@ public class GameUIManager : MonoBehaviour {
 		goldEarnedTextObj.GetComponent<Text>().text = "+" + totalScore;
 		highscoreTextObj.GetComponent<Text>().text = "BEST " + GameControl.gameControl.GetHighscore();
 
-		bool showVideoButton = true;
-		watchVideoButtonObj.SetActive (showVideoButton);
+		watchVideoButtonObj.SetActive (true);
 
 		StartCoroutine (FadeInDeadElements ());
 	}

@@ -133,7 +133,7 @@ public class ProductsUIManager : MonoBehaviour
                 }
                 confirmPanel = Instantiate(confirmPurchasePanelPrefab, containerPanel.transform);
                 // The real-money price text comes from UnityPurchaser on this same GameObject.
-                string priceString = GetComponent<UnityPurchaser>().GetPriceStringForProduct(product.GetProductId().ToString());
+                string priceString = GetComponent<UnityPurchaser>().GetPriceStringForProduct(product.GetProductId());
                 confirmPanel.GetComponent<ConfirmPurchasePanel>().Initialize(product, priceString, ConfirmPurchaseCallback);
                 break;
             case ProductClickAction.PRODUCT_SELECTED:

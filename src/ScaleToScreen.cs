@@ -18,12 +18,12 @@ public class ScaleToScreen : MonoBehaviour
         SizeCalc sizeCalc = new SizeCalc();
         if (!matchWidthWithHeight)
         {
-            GetComponent<SpriteRenderer>().transform.localScale = (Vector2)sizeCalc.CalculateScaleForSprite(GetComponent<SpriteRenderer>().sprite, percentageOfScreenWidth, percentageOfScreenHeight);
+            GetComponent<SpriteRenderer>().transform.localScale = sizeCalc.CalculateScaleForSprite(GetComponent<SpriteRenderer>().sprite, percentageOfScreenWidth, percentageOfScreenHeight);
         }
         else
         {
             // In this mode percentageOfScreenWidth is not used.
-            GetComponent<SpriteRenderer>().transform.localScale = (Vector2)sizeCalc.CalculateScaleForSpriteWithMatchingWidthToHeight(GetComponent<SpriteRenderer>().sprite, percentageOfScreenHeight);
+            GetComponent<SpriteRenderer>().transform.localScale = sizeCalc.CalculateScaleForSpriteWithMatchingWidthToHeight(GetComponent<SpriteRenderer>().sprite, percentageOfScreenHeight);
         }
     }
 }
