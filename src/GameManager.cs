@@ -62,7 +62,7 @@ public class GameManager : MonoBehaviour {
 
     public void StartQuickPlay() {
         isQuickPlay = true;
-        currentLevel = new LevelsManager().GetLevel(-1);
+        currentLevel = new LevelsManager().GetLevel(LevelsManager.QUICK_PLAY_LEVEL_NR);
         currentLevelSetup = new LevelSetup(false, false, false);
 
         lifes = currentLevel.StartLifes;

@@ -38,7 +38,7 @@ public class LevelsManager {
 
         // 0 for the first level, 1 for the last.
         float difficulty = (levelNr - 1) / (float)(LEVEL_COUNT - 1);
-        string name = MINE_NAMES[(levelNr - 1) * MINE_NAMES.Length / LEVEL_COUNT] + " " + ((levelNr - 1) % 15 + 1);
+        string name = MINE_NAMES[(levelNr - 1) * MINE_NAMES.Length / LEVEL_COUNT] + " " + ((levelNr - 1) % (LEVEL_COUNT / MINE_NAMES.Length) + 1);
         // The group rates add up to 1, and so do the size rates within each group.
         float goldDropRate = 0.6f - 0.2f * difficulty;
         float rockDropRate = 0.3f + 0.1f * difficulty;
