@@ -333,12 +333,7 @@ namespace UnityEngine
 
         public static int GetInt(string key)
         {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
-            return Values.TryGetValue(key, out int value) ? value : defaultValue;
+            return Values.TryGetValue(key, out int value) ? value : 0;
         }
 
         public static void SetInt(string key, int value)
